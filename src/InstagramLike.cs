@@ -11,7 +11,7 @@ public class InstagramLike : MonoBehaviour {
     [SerializeField]
     int reward=50;
     /// <summary>
-    /// Reset per instance, so the URL is cleared on the first press of each new object.
+    /// Reset per instance, so it marks the first press of each new object.
     /// </summary>
     bool added = false;
 
@@ -31,8 +31,6 @@ public class InstagramLike : MonoBehaviour {
         if (!added)
         {
             added = true;
-
-            url = "";
         }
         // The first press only opens the panel. The second press pays the reward and removes the
         // button.

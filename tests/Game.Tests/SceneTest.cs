@@ -1,0 +1,45 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>Each test starts the example's build list afresh and fails on any exception the engine logged.</summary>
+public abstract class SceneTest : IDisposable
+{
+    protected SceneTest()
+    {
+        Scenes.Setup();
+    }
+
+    public void Dispose()
+    {
+        Assert.DoesNotContain(Engine.log, line => line.Contains("Exception"));
+    }
+
+    protected static T Find<T>() where T : UnityEngine.Object
+    {
+        return UnityEngine.Object.FindObjectOfType<T>();
+    }
+
+    protected static GameObject Named(string name)
+    {
+        return UnityEngine.Object.FindObjectsOfType<Transform>().First(t => t.name == name).gameObject;
+    }
+
+    /// <summary>A field of any access level, as the inspector shows it.</summary>
+    protected static T Get<T>(object target, string field)
+    {
+        for (Type t = target.GetType(); t != null; t = t.BaseType)
+        {
+            FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+            if (f != null)
+            {
+                return (T)f.GetValue(target);
+            }
+        }
+        throw new MissingFieldException(field);
+    }
+}
