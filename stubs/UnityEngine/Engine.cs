@@ -75,7 +75,7 @@ namespace UnityEngine
             hold++;
             try { scenes[index].build(); }
             finally { hold--; }
-            SceneManagement.SceneManager.active = name;
+            Console.WriteLine("[" + Time.time.ToString("0.00") + " s] scene " + name);
             foreach (GameObject go in objects.ToArray())
                 if (!old.Contains(go) && go.transform.parent == null && go.activeInHierarchy) Activate(go);
         }

@@ -122,6 +122,13 @@ namespace UnityEngine
             return default(T);
         }
 
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
+        {
+            if (!includeInactive && !activeInHierarchy) return new T[0];
+            return components.Where(c => !c.destroyed).OfType<T>().Concat(transform.children.ToArray()
+                .SelectMany(child => child.gameObject.GetComponentsInChildren<T>(includeInactive))).ToArray();
+        }
+
         public void SendMessage(string methodName, object value = null)
         {
             foreach (Component c in components.ToArray())

@@ -106,8 +106,6 @@ namespace UnityEngine.SceneManagement
 {
     public static class SceneManager
     {
-        internal static string active;
-
         /// <summary>Loads at the end of the frame; an unknown name is an error.</summary>
         public static void LoadScene(string sceneName) { Engine.LoadAtEndOfFrame(sceneName); }
         public static void LoadScene(int sceneBuildIndex) { LoadScene(Engine.scenes[sceneBuildIndex].name); }
