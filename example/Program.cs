@@ -1,5 +1,5 @@
 // The host's part, what the Unity player does: builds the scenes, loads one, runs frames of 1/30 s,
-// prints the log as it runs and, at the end, the text of every active Text.
+// prints the log as it runs and, at the end, the text of every active Text and InputField.
 // dotnet run --project example -- [scene] [seconds] [Key=int ...]
 using System;
 using System.Globalization;
@@ -18,4 +18,8 @@ Engine.Run(plain.Length > 1 ? float.Parse(plain[1], CultureInfo.InvariantCulture
 foreach (Text text in UnityEngine.Object.FindObjectsOfType<Text>())
 {
     Console.WriteLine(text.name + ": " + text.text.Replace("\n", " | "));
+}
+foreach (InputField field in UnityEngine.Object.FindObjectsOfType<InputField>())
+{
+    Console.WriteLine(field.name + " (field): " + field.text);
 }
