@@ -156,7 +156,7 @@ public class IngameManager : MonoBehaviour
             return;
         }
 
-        int random = UnityEngine.Random.Range(1, 1000);
+        int random = PhotonNetwork.offlineMode ? UnityEngine.Random.Range(1, 1000) : 0;
         
         if (!PhotonNetwork.offlineMode)
         {

@@ -5,6 +5,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 
 namespace UnityEngine
 {
@@ -270,13 +271,22 @@ namespace UnityEngine
             return go;
         }
 
-        static void CopyFields(Component source, Component target, Dictionary<Object, Object> map)
+        static void CopyFields(object source, object target, Dictionary<Object, Object> map)
         {
             if (source is Behaviour b) ((Behaviour)target)._enabled = b.enabled;
-            for (Type t = source.GetType(); t != typeof(Component); t = t.BaseType)
+            for (Type t = source.GetType(); t != typeof(Component) && t != typeof(object) && t != typeof(ValueType); t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     if ((f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsInitOnly && Serialized(f.FieldType))
                         f.SetValue(target, CopyValue(f.GetValue(source), map));
+        }
+
+        /// <summary>Serialized fields left null get what the engine's serializer gives them: "", an empty array or list, a new object.</summary>
+        internal static void Init(Component c)
+        {
+            for (Type t = c.GetType(); t != typeof(Component); t = t.BaseType)
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    if ((f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsInitOnly && f.GetValue(c) == null && Serialized(f.FieldType) && !typeof(Object).IsAssignableFrom(f.FieldType))
+                        f.SetValue(c, f.FieldType == typeof(string) ? "" : f.FieldType.IsArray ? Array.CreateInstance(f.FieldType.GetElementType(), 0) : Activator.CreateInstance(f.FieldType));
         }
 
         static bool Serialized(Type t)
@@ -298,6 +308,13 @@ namespace UnityEngine
             {
                 var copy = (IList)Activator.CreateInstance(value.GetType());
                 foreach (object item in list) copy.Add(CopyValue(item, map));
+                return copy;
+            }
+            Type type = value?.GetType();
+            if (type != null && !type.IsPrimitive && !type.IsEnum && type != typeof(string) && (type.IsValueType || type.IsDefined(typeof(SerializableAttribute))))
+            {
+                object copy = RuntimeHelpers.GetUninitializedObject(type);
+                CopyFields(value, copy, map);
                 return copy;
             }
             return value;

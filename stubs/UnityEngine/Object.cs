@@ -100,6 +100,7 @@ namespace UnityEngine
         {
             var c = (Component)Activator.CreateInstance(type);
             c.gameObject = this;
+            Engine.Init(c);
             components.Add(c);
             if (activeInHierarchy && Engine.hold == 0) Engine.Wake(c);
             return c;
@@ -200,6 +201,12 @@ namespace UnityEngine
             Engine.coroutines.Add(c);
             Engine.Resume(c);
             return c;
+        }
+
+        /// <summary>Starts the behaviour's coroutine method of that name, of any access level.</summary>
+        public Coroutine StartCoroutine(string methodName)
+        {
+            return StartCoroutine((IEnumerator)Engine.Find(GetType(), methodName, 0).Invoke(this, null));
         }
 
         public void StopCoroutine(Coroutine routine)

@@ -35,7 +35,7 @@ public class EngineJobsTests : SceneTest
     [Fact]
     public void KillCounterFindsTheSceneCounterAndCounts()
     {
-        Engine.Load("Lobby");
+        Engine.Load("Western");
         typeof(KillCounterGui).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         KillCounterGui.Add();
         KillCounterGui.Add();

@@ -19,6 +19,15 @@ public abstract class SceneTest : IDisposable
         Assert.DoesNotContain(Engine.log, line => line.Contains("Exception"));
     }
 
+    /// <summary>Starts the match in that mode and runs until the local player has spawned.</summary>
+    protected static IngameManager StartMatch(int mode)
+    {
+        PlayerPrefs.SetInt("Mode", mode);
+        Engine.Load("Western");
+        Engine.Run(0.3f);
+        return IngameManager.instance;
+    }
+
     protected static T Find<T>() where T : UnityEngine.Object
     {
         return UnityEngine.Object.FindObjectOfType<T>();

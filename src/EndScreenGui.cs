@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// The end screen. Its Animator moves it aside once the kill cam starts.
+/// </summary>
+public class EndScreenGui : MonoBehaviour
+{
+}

@@ -1,0 +1,24 @@
+// Stand-in for Unity's Standard Assets: the camera helpers the match uses.
+using UnityEngine;
+
+namespace UnityStandardAssets.Utility
+{
+    public class FollowTarget : MonoBehaviour
+    {
+        public Transform target;
+        public Vector3 offset;
+
+        void LateUpdate()
+        {
+            transform.position = target.position + offset;
+        }
+    }
+}
+
+namespace UnityStandardAssets.Cameras
+{
+    public class AutoCam : MonoBehaviour
+    {
+        public Transform Target;
+    }
+}
