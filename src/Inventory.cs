@@ -195,7 +195,7 @@ public class Inventory : MonoBehaviour {
 			if (!IsValidWeaponList(newWeapons))
 				return;
 
-			if (first)
+			if (!first)
 				changed = true;
 			else
 				for (int x = 0; x < weapons.Length; x++)
