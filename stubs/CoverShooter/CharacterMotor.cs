@@ -132,14 +132,10 @@ namespace CoverShooter
     public class FighterBrain : MonoBehaviour
     {
         public Actor Threat;
-        public Vector3 ThreatPosition;
-        public Cover ThreatCover;
 
         public void setThreat(Actor threat, Vector3 position, Cover cover)
         {
             Threat = threat;
-            ThreatPosition = position;
-            ThreatCover = cover;
         }
     }
 

@@ -6,11 +6,10 @@ namespace UnityStandardAssets.Utility
     public class FollowTarget : MonoBehaviour
     {
         public Transform target;
-        public Vector3 offset;
 
         void LateUpdate()
         {
-            transform.position = target.position + offset;
+            transform.position = target.position;
         }
     }
 }

@@ -61,10 +61,7 @@ namespace UnityEngine
 
     public class Sprite : Object { }
 
-    public struct LayerMask
-    {
-        public int value;
-    }
+    public struct LayerMask { }
 }
 
 namespace UnityEngine.UI

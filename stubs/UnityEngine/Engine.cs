@@ -144,8 +144,7 @@ namespace UnityEngine
         static bool Ready(Coroutine c)
         {
             if (c.wait is WaitForEndOfFrame || c.frame == frame) return false;
-            if (c.wait is WaitForSeconds) return clock >= c.until - 1e-6;
-            return !(c.wait is Coroutine other) || other.done;
+            return !(c.wait is WaitForSeconds) || clock >= c.until - 1e-6;
         }
 
         internal static void Resume(Coroutine c)

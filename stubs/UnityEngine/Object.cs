@@ -21,8 +21,6 @@ namespace UnityEngine
         }
         public static bool operator !=(Object a, Object b) { return !(a == b); }
         public static implicit operator bool(Object o) { return o != null; }
-        public override bool Equals(object other) { return other is Object o ? this == o : other == null && destroyed; }
-        public override int GetHashCode() { return base.GetHashCode(); }
 
         internal virtual void OnDestroyed() { destroyed = true; }
 
@@ -49,16 +47,9 @@ namespace UnityEngine
                 .SelectMany(go => go.components.Where(c => !c.destroyed).OfType<T>()).ToArray();
         }
 
-        public static T Instantiate<T>(T original) where T : Object
+        public static GameObject Instantiate(GameObject original, Transform parent = null)
         {
-            return Instantiate(original, null);
-        }
-
-        public static T Instantiate<T>(T original, Transform parent) where T : Object
-        {
-            GameObject source = original as GameObject ?? ((Component)(Object)original).gameObject;
-            GameObject copy = Engine.Clone(source, parent, null);
-            return original is GameObject ? (T)(Object)copy : (T)(Object)copy.GetComponent(original.GetType());
+            return Engine.Clone(original, parent, null);
         }
     }
 
@@ -108,8 +99,6 @@ namespace UnityEngine
 
         public T GetComponent<T>() { return components.Where(c => !c.destroyed).OfType<T>().FirstOrDefault(); }
 
-        public Component GetComponent(Type type) { return components.FirstOrDefault(c => !c.destroyed && type.IsInstanceOfType(c)); }
-
         public T GetComponentInChildren<T>(bool includeInactive = false)
         {
             if (!includeInactive && !activeInHierarchy) return default(T);
@@ -140,11 +129,11 @@ namespace UnityEngine
         internal override void OnDestroyed()
         {
             if (activeInHierarchy) Engine.Deactivate(this);
+            destroyed = true;
             foreach (Transform child in transform) child.gameObject.OnDestroyed();
             foreach (Component c in components.ToArray()) c.OnDestroyed();
             transform.parent?.children.Remove(transform);
             Engine.objects.Remove(this);
-            destroyed = true;
         }
     }
 
@@ -155,8 +144,6 @@ namespace UnityEngine
         public override string name { get { return gameObject.name; } set { gameObject.name = value; } }
 
         public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
-        public Component GetComponent(Type type) { return gameObject.GetComponent(type); }
-        public T GetComponentInChildren<T>(bool includeInactive = false) { return gameObject.GetComponentInChildren<T>(includeInactive); }
         public void SendMessage(string methodName, object value = null) { gameObject.SendMessage(methodName, value); }
 
         internal override void OnDestroyed()

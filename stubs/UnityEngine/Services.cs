@@ -84,14 +84,13 @@ namespace UnityEngine
     {
         static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
 
-        public string error, text;
+        public string error;
 
         public WWW(string url)
         {
             try
             {
                 HttpResponseMessage response = client.GetAsync(url).GetAwaiter().GetResult();
-                text = response.Content.ReadAsStringAsync().GetAwaiter().GetResult();
                 if (!response.IsSuccessStatusCode) error = (int)response.StatusCode + " " + response.ReasonPhrase;
             }
             catch (Exception e)

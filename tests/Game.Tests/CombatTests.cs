@@ -159,9 +159,11 @@ public class CombatTests : SceneTest
         Assert.Equal(new[] { 73, 5, 6, 7, 8, 9 }, inventory.weapons);
         Assert.Equal(2, me.CurrentWeapon);
 
+        me.Weapons[1].Gun.AllClip = 40;
+        me.Weapons[1].Gun.Clip = 10;
         inventory.PickUpWeapon(10, -1, -1);
         Assert.Equal(new[] { 73, 10, 6, 7, 8, 9 }, inventory.weapons);
-        Assert.Contains(IngameManager.instance.PickUpWeapons, p => p.name == "Rifle_5(Clone)");
+        Assert.Equal(new object[] { 0, 40, 10 }, IngameManager.instance.PickUpWeapons.Single(p => p.name == "Rifle_5(Clone)").GetComponent<PhotonView>().instantiationData);
         me.InputWeapon(1);
         inventory.PickUpWeapon(11, -1, -1);
         Assert.Equal(new[] { 73, 11, 6, 7, 8, 9 }, inventory.weapons);

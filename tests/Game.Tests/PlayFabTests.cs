@@ -123,8 +123,7 @@ public class PlayFabTests : SceneTest
         Engine.Load("Lobby");
         Engine.Run(0.2f);
         Engine.Load("Western");
-        GameObject endScreen = Named("Canvas").transform.GetChild(2).gameObject;
-        endScreen.SetActive(true);
+        GuiManager.instance.ShowEndScreen();
         Engine.Run(0.2f);
         LeaderSpawn board = Find<LeaderSpawn>();
         Assert.Equal(16, Rows(board, 0).text.TrimEnd('\n').Split('\n').Length);

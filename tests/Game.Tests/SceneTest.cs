@@ -33,11 +33,6 @@ public abstract class SceneTest : IDisposable
         return UnityEngine.Object.FindObjectOfType<T>();
     }
 
-    protected static GameObject Named(string name)
-    {
-        return UnityEngine.Object.FindObjectsOfType<Transform>().First(t => t.name == name).gameObject;
-    }
-
     /// <summary>A field of any access level, as the inspector shows it.</summary>
     protected static T Get<T>(object target, string field)
     {
