@@ -42,6 +42,11 @@ public class VehicleTests : SceneTest
         cart.SetDirection(0.5f);
         Assert.Equal(16.937f, Get<Transform>(cart, "SteeringWheel").localEulerAngles.y, 2);
         cart.OnHitPhoton(new Vector3(1, 2, 0), 10, 1, null);
-        Assert.Equal(cart.transform.position + new Vector3(1, 2, 0), Find<Pool>().transform.GetChild(0).position);
+        Transform pool = Find<Pool>().transform;
+        Assert.Equal(cart.transform.position + new Vector3(1, 2, 0), pool.GetChild(0).position);
+        cart.OnHitPhoton(Vector3.zero, 10, 1, null);
+        Engine.Run(1.1f);
+        cart.OnHitPhoton(Vector3.zero, 10, 1, null);
+        Assert.Equal(3, pool.gameObject.GetComponentsInChildren<Transform>(true).Length);
     }
 }
