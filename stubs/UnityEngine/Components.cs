@@ -53,10 +53,10 @@ namespace UnityEngine
     public class Rigidbody : Component
     {
         public Vector3 velocity;
-        public float angularDrag = 0.05f, mass = 1;
+        public float angularDrag = 0.05f;
 
-        /// <summary>An impulse: the velocity changes by force / mass at once.</summary>
-        public void AddForce(Vector3 force) { velocity += force / mass; }
+        /// <summary>An impulse on a body of mass 1: the velocity changes by the force at once.</summary>
+        public void AddForce(Vector3 force) { velocity += force; }
     }
 
     public class Sprite : Object { }
