@@ -54,6 +54,7 @@ public static partial class Scenes
         GameObject rider = Engine.Prefab(path);
         rider.AddComponent<PhotonView>();
         rider.AddComponent<Rigidbody>();
+        rider.AddComponent<Collider>();
         Add<CharacterMotor>(rider, "isBot", bot).IK.RightHand = Obj("RightHand", rider).transform;
         rider.AddComponent<CharacterHealth>();
         Add<Inventory>(rider, "weaponOffset", new Vector3(0, 0.1f, 0), "weaponRotation", new Vector3(0, 90, 0));

@@ -13,6 +13,15 @@ public class HorseScript : MonoBehaviour
     {
         float angle = vertical * Mathf.PI / 180;
         GetComponent<Rigidbody>().AddForce((direction.normalized * Mathf.Cos(angle) + Vector3.up * Mathf.Sin(angle)) * force);
+        GetComponent<PhotonView>().RPC("Jumped", PhotonTargets.AllBuffered);
+    }
+
+    /// <summary>
+    /// Every client records that this rider has jumped.
+    /// </summary>
+    [PunRPC]
+    void Jumped()
+    {
         IngameManager.instance.Jumped.Add(GetComponent<CharacterMotor>().GetMyID());
     }
 }

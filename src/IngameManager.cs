@@ -139,6 +139,7 @@ public class IngameManager : MonoBehaviour
             inOnline = true;
             
             PhotonNetwork.offlineMode = false;
+            PhotonNetwork.player.NickName = PlayerPrefs.GetString("yourname");
         }
         else
         {
@@ -273,6 +274,7 @@ public class IngameManager : MonoBehaviour
     public void JumpBtnPress()
     {
         JumpButton.SetActive(false);
+        ShowWhenJumped();
         
         if (!DebugMode)
         {
@@ -1368,6 +1370,8 @@ public class IngameManager : MonoBehaviour
             stormPos.y = addy;
             StormCylinder.position = stormPos;
             StormCylinder.localScale = CylinderScale;
+
+            StormImageState(myPlayer && isOnStorm(myPlayer.position));
         }
     }
 

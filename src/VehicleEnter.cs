@@ -1,4 +1,5 @@
 using UnityEngine;
+using CoverShooter;
 
 /// <summary>
 /// A vehicle's entry zone. EnterableVehicle is the one the local player stands at.
@@ -6,4 +7,14 @@ using UnityEngine;
 public class VehicleEnter : MonoBehaviour
 {
     public static VehicleEnter EnterableVehicle;
+
+    void OnTriggerEnter(Collider other)
+    {
+        if (other.transform == CharacterMotor.myPlayerT) EnterableVehicle = this;
+    }
+
+    void OnTriggerExit(Collider other)
+    {
+        if (other.transform == CharacterMotor.myPlayerT) EnterableVehicle = null;
+    }
 }

@@ -102,6 +102,9 @@ public static class PhotonNetwork
     public static void LoadLevel(string levelName) { SceneManager.LoadScene(levelName); }
     public static void LoadLevel(int levelNumber) { SceneManager.LoadScene(levelNumber); }
 
+    /// <summary>Removes the networked object; this client stands for every client.</summary>
+    public static void Destroy(GameObject go) { Object.Destroy(go); }
+
     /// <summary>A copy of the Resources prefab, its PhotonViews owned by this player and given the data.</summary>
     public static GameObject Instantiate(string prefabName, Vector3 position, Quaternion rotation, byte group, object[] data = null)
     {

@@ -44,10 +44,7 @@ namespace PlayFab.ClientModels
         public string DisplayName;
     }
 
-    public class UpdateUserTitleDisplayNameResult : PlayFabResultCommon
-    {
-        public string DisplayName;
-    }
+    public class UpdateUserTitleDisplayNameResult : PlayFabResultCommon { }
 
     public class StatisticUpdate
     {

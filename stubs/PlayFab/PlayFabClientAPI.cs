@@ -93,12 +93,12 @@ namespace PlayFab
         {
             Send(() => LoggedIn(account =>
             {
-                if (request.DisplayName == null || request.DisplayName.Length < 3 || request.DisplayName.Length > 15)
+                if (request.DisplayName == null || request.DisplayName.Length < 3 || request.DisplayName.Length > 25)
                 {
-                    return new PlayFabError { ErrorMessage = "Must be between 3 and 15 characters" };
+                    return new PlayFabError { ErrorMessage = "Display names have 3 to 25 characters." };
                 }
                 account.DisplayName = request.DisplayName;
-                return new UpdateUserTitleDisplayNameResult { DisplayName = request.DisplayName };
+                return new UpdateUserTitleDisplayNameResult();
             }), resultCallback, errorCallback);
         }
 

@@ -50,6 +50,9 @@ namespace UnityEngine
         public float volume = 1, pitch = 1, time;
     }
 
+    /// <summary>A collider's shape; there are no physics, so the host sends the trigger messages.</summary>
+    public class Collider : Component { }
+
     public class Rigidbody : Component
     {
         public Vector3 velocity;

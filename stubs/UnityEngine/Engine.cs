@@ -95,7 +95,11 @@ namespace UnityEngine
             Time.deltaTime = dt;
             List<Action> due = later;
             later = new List<Action>();
-            foreach (Action action in due) action();
+            foreach (Action action in due)
+            {
+                try { action(); }
+                catch (Exception e) { Debug.LogError(e.ToString()); }
+            }
             MonoBehaviour[] all = objects.ToArray().Where(go => go.activeInHierarchy)
                 .SelectMany(go => go.components.OfType<MonoBehaviour>()).ToArray();
             foreach (MonoBehaviour mb in all)

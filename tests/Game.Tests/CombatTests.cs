@@ -39,7 +39,7 @@ public class CombatTests : SceneTest
     }
 
     [Fact]
-    public void StormCostsTenAndSixEachSecondInBattleRoyaleOnly()
+    public void StormCostsTenAndSixEachSecondAndShowsItsOverlayInBattleRoyaleOnly()
     {
         StartMatch(1);
         CharacterMotor me = CharacterMotor.myPlayer, bot = Bot(0);
@@ -47,6 +47,11 @@ public class CombatTests : SceneTest
         Engine.Run(1);
         Assert.Equal(100 - 10 / 3f, Health(me).Health, 2);
         Assert.Equal(100 - 6 * 1.33f, Health(bot).Health, 2);
+        GameObject overlay = Get<GameObject>(IngameManager.instance, "stromImage");
+        Assert.True(overlay.activeSelf);
+        me.transform.position = IngameManager.StormOrigin;
+        Engine.Step();
+        Assert.False(overlay.activeSelf);
 
         StartMatch(4);
         CharacterMotor.myPlayer.transform.position = new Vector3(3000, 0, 0);
@@ -118,18 +123,45 @@ public class CombatTests : SceneTest
     }
 
     [Fact]
-    public void ModeFourAlwaysRespawnsAndKeepsTheWeapons()
+    public void ModeFourAlwaysRespawnsAndDeathEmptiesTheSlots()
     {
         PlayerPrefs.SetInt("inventory0", 5);
         StartMatch(4);
         CharacterMotor me = CharacterMotor.myPlayer;
         Health(me).Deal(1000, false, -1);
+        Assert.Equal(new[] { -1, -1, -1, -1, -1, -1 }, me.GetComponent<Inventory>().weapons);
+        Assert.Same(IngameScript.weaponItems.ItemBgs[0], GuiManager.instance.inventoryGui.transform.GetChild(0).GetComponent<Image>().sprite);
         Health(me).Deal(1000, false, -1);
         Engine.Run(3.1f);
         Health(me).Deal(1000, false, -1);
         Engine.Run(3.1f);
         Assert.True(me.IsAlive);
         Assert.Empty(IngameManager.instance.DeathTimes);
+    }
+
+    [Fact]
+    public void LivingRidersPickUpWhatTheyStandAtAndTheDroppedAmmo()
+    {
+        IngameManager manager = StartMatch(1);
+        CharacterMotor me = CharacterMotor.myPlayer;
+        Inventory inventory = me.GetComponent<Inventory>();
+        Engine.Run(3);
+        Transform pickup = manager.PickUpWeapons.First(p => p.GetComponent<PickUpWeapon>().weaponID < 73);
+        int id = pickup.GetComponent<PickUpWeapon>().weaponID;
+        me.transform.position = pickup.position;
+        Engine.Step();
+        Assert.True(pickup == null);
+        Assert.Equal(new[] { 73, id, -1, -1, -1, -1 }, inventory.weapons);
+
+        me.Weapons[1].Gun.AllClip = 20;
+        me.Weapons[1].Gun.Clip = 7;
+        Health(me).Deal(1000, false, -1);
+        Engine.Step();
+        Assert.Equal(2, manager.PickUpWeapons.Count(p => p.position == me.transform.position));
+        Engine.Run(3.1f);
+        Assert.Equal(new[] { 73, id, -1, -1, -1, -1 }, inventory.weapons);
+        Assert.Equal(20, me.Weapons[1].Gun.AllClip);
+        Assert.Equal(7, me.Weapons[1].Gun.Clip);
     }
 
     [Fact]

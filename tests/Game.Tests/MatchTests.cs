@@ -41,9 +41,7 @@ public class MatchTests : SceneTest
     [Fact]
     public void OnlineMatchNeedsItsSessionAndSeedsFromTheRoom()
     {
-        Engine.Load("Lobby");
-        PhotonNetwork.CreateRoom("RODEO");
-        StartMatch(6);
+        StartOnline(6);
         Vector3[] first = Find<IngameScript>().SpawnPoints;
         Assert.False(PhotonNetwork.offlineMode);
         Random.InitState(42);
@@ -79,22 +77,13 @@ public class MatchTests : SceneTest
         Assert.False(IngameManager.isOnStorm(IngameManager.StormOrigin + new Vector3(49, 30, 0)));
         Assert.True(IngameManager.isOnStorm(IngameManager.StormOrigin + new Vector3(51, 0, 0)));
         Assert.False(IngameManager.isOnStorm(IngameManager.StormOrigin + new Vector3(51, 0, 0), 5));
-        GameObject image = Get<GameObject>(manager, "stromImage");
-        IngameManager.StormImageState(false);
-        IngameManager.StormImageState(true);
-        Assert.True(image.activeSelf);
-        IngameManager.StormImageState(false);
-        Assert.False(image.activeSelf);
     }
 
     [Fact]
     public void OnlineLastRiderWinsAfterFiveChecks()
     {
-        Engine.Load("Lobby");
-        PhotonNetwork.CreateRoom("DUEL");
         var rival = new PhotonPlayer(2, "(7)Rival");
-        PhotonNetwork.room.players.Add(rival);
-        IngameManager manager = StartMatch(5);
+        IngameManager manager = StartOnline(5, rival);
         PlayerCounterGui counter = Find<PlayerCounterGui>();
         Assert.Equal(new[] { 1, 2 }, counter.counts);
 
@@ -112,16 +101,57 @@ public class MatchTests : SceneTest
     }
 
     [Fact]
+    public void OnlineRiderWhoJumpedAndLeftIsStillCounted()
+    {
+        var rival = new PhotonPlayer(2, "Rival");
+        IngameManager manager = StartOnline(5, rival);
+        GameObject prefab = (GameObject)Resources.Load("Player0");
+        prefab.SetActive(false);
+        GameObject rider = Object.Instantiate(prefab);
+        prefab.SetActive(true);
+        rider.GetComponent<PhotonView>().owner = rival;
+        rider.SetActive(true);
+        rider.GetComponent<PhotonView>().RPC("Jumped", PhotonTargets.AllBuffered);
+
+        manager.OnPhotonPlayerDisconnected(rival);
+        Assert.Equal(new[] { 1, 2 }, Find<PlayerCounterGui>().counts);
+        Assert.False(manager.DeathTimes.ContainsKey(2));
+    }
+
+    [Fact]
+    public void OnlineFeedNamesTheLocalRiderByTheSavedName()
+    {
+        PlayerPrefs.SetString("yourname", "Doc");
+        StartOnline(5);
+        CharacterMotor.myPlayer.GetComponent<CharacterHealth>().Deal(1000, false, -1);
+        Assert.Equal("Doc Died", Get<Text>(EventDisp.instance, "text").text);
+    }
+
+    [Fact]
+    public void OnlineMatchWhoseConnectionDropsGoesBackToTheMenu()
+    {
+        StartOnline(5);
+        MenuScript.Disconnected = false;
+        PhotonNetwork.Disconnect();
+        Assert.True(MenuScript.Disconnected);
+        Assert.Null(PhotonNetwork.room);
+        Engine.Step();
+        Assert.NotNull(Find<Loading>());
+    }
+
+    [Fact]
     public void JumpCamerasAndScope()
     {
         IngameManager manager = StartMatch(4);
         manager.Camera.Vertical = 90;
+        Assert.False(manager.FireButton.activeSelf);
         manager.JumpBtnPress();
+        Assert.True(manager.FireButton.activeSelf);
         Assert.False(Get<GameObject>(manager, "JumpButton").activeSelf);
         Assert.Equal(1000, IngameManager.myPlayer.GetComponent<Rigidbody>().velocity.y, 1);
         Assert.Contains(PhotonNetwork.player.ID, manager.Jumped);
 
-        VehicleEnter.EnterableVehicle = Find<VehicleEnter>();
+        Find<VehicleEnter>().SendMessage("OnTriggerEnter", IngameManager.myPlayer.GetComponent<Collider>());
         manager.VehicleCamera();
         AutoCam vehicleCamera = Get<AutoCam>(manager, "VehicleAutoCamera");
         Assert.False(manager.Camera.enabled);

@@ -79,12 +79,6 @@ public class PlayFabTests : SceneTest
         name.OnEndEdit(field.text);
         Assert.Equal("Must be between 3 and 15 characters", Popup());
 
-        field.text = "A name far too long";
-        name.OnEndEdit(field.text);
-        Engine.Step();
-        Assert.Equal("Must be between 3 and 15 characters", Popup());
-        Assert.Equal(stored, field.text);
-
         PlayFabServer.noNetwork = true;
         field.text = "Buckaroo";
         name.OnEndEdit(field.text);

@@ -28,6 +28,15 @@ public abstract class SceneTest : IDisposable
         return IngameManager.instance;
     }
 
+    /// <summary>Starts an online match from the lobby, which holds the session, in a room with the other players.</summary>
+    protected static IngameManager StartOnline(int mode, params PhotonPlayer[] others)
+    {
+        Engine.Load("Lobby");
+        PhotonNetwork.CreateRoom("DUEL");
+        PhotonNetwork.room.players.AddRange(others);
+        return StartMatch(mode);
+    }
+
     protected static T Find<T>() where T : UnityEngine.Object
     {
         return UnityEngine.Object.FindObjectOfType<T>();

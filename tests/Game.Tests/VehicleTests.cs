@@ -49,4 +49,21 @@ public class VehicleTests : SceneTest
         cart.OnHitPhoton(Vector3.zero, 10, 1, null);
         Assert.Equal(3, pool.gameObject.GetComponentsInChildren<Transform>(true).Length);
     }
+
+    [Fact]
+    public void EnterZoneOffersItsVehicleToTheLocalRiderOnly()
+    {
+        StartMatch(4);
+        VehicleEnter zone = Find<VehicleEnter>();
+        Collider me = CharacterMotor.myPlayer.GetComponent<Collider>();
+        Collider bot = IngameManager.instance.CharacterMotors.Find(m => m.isBot).GetComponent<Collider>();
+        zone.SendMessage("OnTriggerEnter", me);
+        Assert.Same(zone, VehicleEnter.EnterableVehicle);
+        zone.SendMessage("OnTriggerExit", bot);
+        Assert.Same(zone, VehicleEnter.EnterableVehicle);
+        zone.SendMessage("OnTriggerExit", me);
+        Assert.Null(VehicleEnter.EnterableVehicle);
+        zone.SendMessage("OnTriggerEnter", bot);
+        Assert.Null(VehicleEnter.EnterableVehicle);
+    }
 }

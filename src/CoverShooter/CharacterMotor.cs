@@ -1,5 +1,5 @@
-// Stand-in for the character kit's (CoverShooter) character motor, with the game's additions to it:
-// the rider's state, weapon slots and life; movement, animation and aiming are not here.
+// The character kit's motor as the game extends it: the rider's registration, name, weapon slots,
+// pickups and life. The kit's movement, animation and aiming are not in it.
 using System.Collections;
 using UnityEngine;
 
@@ -75,7 +75,7 @@ namespace CoverShooter
             }
         }
 
-        /// <summary>The slot's item leaves the hand and lies here as its pickup, with its ammo.</summary>
+        /// <summary>The slot's item leaves the hand and the inventory, and lies here as its pickup, with its ammo.</summary>
         public void DropWeapon(int index)
         {
             WeaponDescription weapon = Weapons[index];
@@ -86,66 +86,30 @@ namespace CoverShooter
             Destroy(weapon.Item);
             Weapons[index] = new WeaponDescription();
             if (CurrentWeapon == index + 1) CurrentWeapon = 0;
+            int[] slots = GetComponent<Inventory>().weapons;
+            slots[index] = -1;
+            emptySlot = true;
+            if (PhotonNetwork.room != null)
+            {
+                PhotonNetwork.room.SetCustomProperties(new ExitGames.Client.Photon.Hashtable() { { "w" + photonView.viewID, slots } });
+            }
+            if (isMyPlayer) GuiManager.instance.inventoryGui.RefreshInventory(slots);
+        }
+
+        /// <summary>While a slot is free, a living rider picks up the pickup it stands at; a dropped weapon's data carries its ammo.</summary>
+        void Update()
+        {
+            if (!IsAlive || !emptySlot || !photonView.isMine) return;
+            Transform pickup = IngameManager.instance.GetClosestWeapon(transform.position);
+            if (!pickup) return;
+            object[] data = pickup.GetComponent<PhotonView>().instantiationData;
+            bool ammo = data != null && data.Length > 2;
+            GetComponent<Inventory>().PickUpWeapon(pickup.GetComponent<PickUpWeapon>().weaponID, ammo ? (int)data[1] : -1, ammo ? (int)data[2] : -1);
+            PhotonNetwork.Destroy(pickup.gameObject);
         }
 
         public void AddPotion() { potions++; }
 
         public void OffEmoji() { isEmoji = false; }
     }
-
-    [System.Serializable]
-    public class CharacterIK
-    {
-        public Transform RightHand;
-    }
-
-    public struct WeaponDescription
-    {
-        public GameObject Item;
-        public int Id;
-        public WeaponType Type;
-
-        public Gun Gun { get { return Item ? Item.GetComponent<Gun>() : null; } }
-    }
-
-    public enum WeaponType { Pistol, Rifle, Shotgun, Sniper, ChainSaw, Medkit }
-
-    public class Gun : MonoBehaviour
-    {
-        public int AllClip = 90, Clip = 30, weaponID;
-    }
-
-    public struct Hit
-    {
-        public GameObject Attacker;
-        public float Damage;
-    }
-
-    public class Cover : MonoBehaviour { }
-
-    public class Actor : MonoBehaviour
-    {
-        public Cover Cover;
-    }
-
-    /// <summary>The bots' AI: it keeps the threat it was given.</summary>
-    public class FighterBrain : MonoBehaviour
-    {
-        public Actor Threat;
-
-        public void setThreat(Actor threat, Vector3 position, Cover cover)
-        {
-            Threat = threat;
-        }
-    }
-
-    /// <summary>The kit's camera: what the game sets on it. Following and rendering are not here.</summary>
-    public class ThirdPersonCamera : MonoBehaviour
-    {
-        public CharacterMotor Target;
-        public bool IsCrosshairEnabled = true, isKillCam;
-        public float Vertical;
-    }
 }
-
-namespace DG.Tweening { }
