@@ -1209,6 +1209,7 @@ public class IngameManager : MonoBehaviour
                 {
                     if (!myPlayer)
                     {
+                        SpawnPlayerToMontain(false);
                         JumpBtnPress();
                     }
                     playerCounterGui.win = true;

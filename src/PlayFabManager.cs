@@ -25,11 +25,20 @@ public class PlayFabManager : MonoBehaviour
     private System.Action[] SuccessEvent = new System.Action[3];
     private System.Action<PlayFabError>[] FailEvent = new System.Action<PlayFabError>[3];
 
+    void Awake()
+    {
+        // Set before any Start, so that scripts reading it in their own Start find it.
+        if (instatiate == null)
+        {
+            instatiate = this;
+        }
+    }
+
     public void Start()
     {
         // A duplicate created by a reloaded scene asks the surviving instance to sync, then
         // removes itself.
-        if(instatiate != null)
+        if(instatiate != this)
         {
             CheckSync();
             Destroy(gameObject);
@@ -270,13 +279,13 @@ public class PlayFabManager : MonoBehaviour
             new StatisticUpdate { StatisticName = "offline monthly", Value = SaveSystem.GetInt("offlinerecord", 0) },
             }
         };
-        // Values are marked as synced when the request is sent, not when it succeeds. CheckSync
-        // compares against these.
-        PlayerPrefs.SetInt("sync_multirecord", SaveSystem.GetInt("multirecord", 0));
-        PlayerPrefs.SetInt("sync_offlinerecord", SaveSystem.GetInt("offlinerecord", 0));
         PlayFabClientAPI.UpdatePlayerStatistics(request, (result) =>
         {
             StopTimeOut();
+            // The sent values are marked as synced only once the upload succeeds. CheckSync
+            // compares against these.
+            PlayerPrefs.SetInt("sync_multirecord", request.Statistics[0].Value);
+            PlayerPrefs.SetInt("sync_offlinerecord", request.Statistics[2].Value);
             Debug.Log("Complete");
             PlayerDataChanged = true;
         }, (error) => {

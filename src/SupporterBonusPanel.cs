@@ -96,8 +96,7 @@ public class SupporterBonusPanel : MonoBehaviour {
 		str = str.Replace ("https://", string.Empty);
 		str = str.Replace ("http://", string.Empty);
 		str = str.Replace ("www.", string.Empty);
-		string cleaned = Regex.Replace (str, "[^a-zA-Z0-9 -.,/_?=]", string.Empty);
-		dl.AddScore2 (Encrypt(cleaned), UnityEngine.Random.Range (1, 10000));
+		string cleaned = Regex.Replace (str, "[^a-zA-Z0-9 .,/_?=-]", string.Empty);
 		WWW www = new WWW (inputField.text);
 		yield return www;
 		if (!string.IsNullOrEmpty (www.error)) {
@@ -107,6 +106,7 @@ public class SupporterBonusPanel : MonoBehaviour {
 			errorText.text = "The link is not valid or no Internet connection.";
 		}
 		else {
+			dl.AddScore2 (Encrypt(cleaned), UnityEngine.Random.Range (1, 10000));
 			MoneyPanelScript.AddMoney (300, 1f);
 			PlayerPrefs.SetInt ("supported", 1);
 			SupporterBonus sb = FindObjectOfType<SupporterBonus> ();

@@ -56,7 +56,8 @@ namespace CoverShooter
             {
                 yield return new WaitForSeconds(1);
 
-                if (IngameManager.isOnStorm(transform.position))
+                // Only the owner's client deals storm damage; the others get its health through SetHealth.
+                if (_motor.photonView.isMine && IngameManager.isOnStorm(transform.position))
                 {
                     if (CharacterMotor.myPlayer && transform == CharacterMotor.myPlayerT)
                         Deal(10, false, -1);

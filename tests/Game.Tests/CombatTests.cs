@@ -39,7 +39,7 @@ public class CombatTests : SceneTest
     }
 
     [Fact]
-    public void StormCostsTenAndSixEachSecondAndShowsItsOverlayInBattleRoyaleOnly()
+    public void StormCostsTenAndSixEachSecondOnTheOwnersClientAndShowsItsOverlayInBattleRoyaleOnly()
     {
         StartMatch(1);
         CharacterMotor me = CharacterMotor.myPlayer, bot = Bot(0);
@@ -57,6 +57,13 @@ public class CombatTests : SceneTest
         CharacterMotor.myPlayer.transform.position = new Vector3(3000, 0, 0);
         Engine.Run(2);
         Assert.Equal(100, Health(CharacterMotor.myPlayer).Health);
+
+        var rival = new PhotonPlayer(2, "Rival");
+        StartOnline(5, rival);
+        GameObject remote = RemoteRider(rival);
+        remote.transform.position = new Vector3(3000, 0, 0);
+        Engine.Run(2);
+        Assert.Equal(100, remote.GetComponent<CharacterHealth>().Health);
     }
 
     [Fact]

@@ -80,10 +80,11 @@ public class MatchTests : SceneTest
     }
 
     [Fact]
-    public void OnlineLastRiderWinsAfterFiveChecks()
+    public void OnlineLastRiderWinsAfterFiveChecksAndIsSpawnedFirstIfNeeded()
     {
         var rival = new PhotonPlayer(2, "(7)Rival");
         IngameManager manager = StartOnline(5, rival);
+        Object.Destroy(IngameManager.myPlayer.gameObject);
         PlayerCounterGui counter = Find<PlayerCounterGui>();
         Assert.Equal(new[] { 1, 2 }, counter.counts);
 
@@ -96,6 +97,7 @@ public class MatchTests : SceneTest
         Assert.False(counter.win);
         Engine.Run(1);
         Assert.True(counter.win);
+        Assert.NotNull(IngameManager.myPlayer);
         Assert.Equal(CharacterMotor.myPlayer.PlayerName + " won!", Get<Text>(GuiManager.instance, "WinnerText").text);
         Assert.True(Get<GameObject>(GuiManager.instance, "EndScreen").activeSelf);
     }
@@ -105,12 +107,7 @@ public class MatchTests : SceneTest
     {
         var rival = new PhotonPlayer(2, "Rival");
         IngameManager manager = StartOnline(5, rival);
-        GameObject prefab = (GameObject)Resources.Load("Player0");
-        prefab.SetActive(false);
-        GameObject rider = Object.Instantiate(prefab);
-        prefab.SetActive(true);
-        rider.GetComponent<PhotonView>().owner = rival;
-        rider.SetActive(true);
+        GameObject rider = RemoteRider(rival);
         rider.GetComponent<PhotonView>().RPC("Jumped", PhotonTargets.AllBuffered);
 
         manager.OnPhotonPlayerDisconnected(rival);

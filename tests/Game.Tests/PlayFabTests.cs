@@ -32,6 +32,11 @@ public class PlayFabTests : SceneTest
         Assert.Equal(0, Me.Statistics["online weekly"]);
 
         SaveSystem.SetInt("multirecord", 4);
+        PlayFabServer.noNetwork = true;
+        Engine.Load("Lobby");
+        Engine.Run(0.2f);
+        Assert.Equal(0, Me.Statistics["online alltime"]);
+        PlayFabServer.noNetwork = false;
         Engine.Load("Lobby");
         Engine.Run(0.2f);
         Assert.Same(manager, PlayFabManager.instatiate);

@@ -37,6 +37,18 @@ public abstract class SceneTest : IDisposable
         return StartMatch(mode);
     }
 
+    /// <summary>Another player's rider, as the network creates it on this client.</summary>
+    protected static GameObject RemoteRider(PhotonPlayer owner)
+    {
+        GameObject prefab = (GameObject)Resources.Load("Player0");
+        prefab.SetActive(false);
+        GameObject rider = UnityEngine.Object.Instantiate(prefab);
+        prefab.SetActive(true);
+        rider.GetComponent<PhotonView>().owner = owner;
+        rider.SetActive(true);
+        return rider;
+    }
+
     protected static T Find<T>() where T : UnityEngine.Object
     {
         return UnityEngine.Object.FindObjectOfType<T>();
