@@ -1201,7 +1201,7 @@ public class IngameManager : MonoBehaviour
             yield return new WaitForSeconds(1);
 
             // After five one-second checks with fewer than two players left, the local player wins
-            // and the death flow runs. An unspawned player is first spawned through the jump.
+            // and the death flow runs. An unspawned player is first spawned, then jumps.
             if (PhotonNetwork.playerList.Length < 2 && !playerCounterGui.win && playerCounterGui.counts.Count < 2)
             {
                 CheckNum++;
