@@ -103,7 +103,7 @@ public class IngameManager : MonoBehaviour
 
     private Vector3 CamOriginPos;
 
-    private IngameScript iss;
+    private IngameScript ingameScript;
 
     public Transform SpawnHelper;
 
@@ -164,15 +164,15 @@ public class IngameManager : MonoBehaviour
             // Each room-name character adds its index in this table to the seed. Every client in
             // the same room therefore derives the same seed and the same spawn-point shuffle.
             // Characters that are not in the table add nothing.
-            char[] csm = {'q', 'w', 'e', 'r', 't', 'z', 'u', 'i', 'o', 'p','a','s','d','f','g','h','j','k','l','y','x','c','v','b','n','m','1','2','3','4','5','6','7','8','9'};
+            char[] seedChars = {'q', 'w', 'e', 'r', 't', 'z', 'u', 'i', 'o', 'p','a','s','d','f','g','h','j','k','l','y','x','c','v','b','n','m','1','2','3','4','5','6','7','8','9'};
             
-            string sm = PhotonNetwork.room.Name.ToLower();
+            string roomName = PhotonNetwork.room.Name.ToLower();
             
-            for (int a = 0; a < sm.Length; a++)
+            for (int a = 0; a < roomName.Length; a++)
             {
-                for (int b = 0; b < csm.Length; b++)
+                for (int b = 0; b < seedChars.Length; b++)
                 {
-                    if (csm[b] ==sm[a])
+                    if (seedChars[b] ==roomName[a])
                     {
                         random += b;
                         break;
@@ -182,51 +182,50 @@ public class IngameManager : MonoBehaviour
         }
         // The seed must be set before the shuffle below, so that all clients get the same order.
         UnityEngine.Random.InitState(random);
-        UnityEngine.Random.InitState(random);
 
-        iss = GetComponent<IngameScript>();
+        ingameScript = GetComponent<IngameScript>();
         
-        Vector3[] ssp = iss.SpawnPoints;
+        Vector3[] spawnPoints = ingameScript.SpawnPoints;
 
-        int ssl = ssp.Length;
+        int count = spawnPoints.Length;
         
-        int c1 = 0;
+        int picked = 0;
 
-        bool[] used = new bool[ssl];
+        bool[] used = new bool[count];
         
-        Vector3[] nssp = new Vector3[ssl];
+        Vector3[] shuffled = new Vector3[count];
         
         // Shuffles the spawn points. A random start index is advanced to the next unused slot,
-        // wrapping around. Each point is used exactly once, and the loop ends after ssl picks. An
+        // wrapping around. Each point is used exactly once, and the loop ends after count picks. An
         // empty SpawnPoints array would make the first Random.Range return 0 and index out of
         // range.
         while (true)
         {
-            int c0 = UnityEngine.Random.Range(0, ssl);
+            int pick = UnityEngine.Random.Range(0, count);
 
-            for (int a = 0; a < ssl; a++)
+            for (int a = 0; a < count; a++)
             {
-                if (!used[(c0 + a) % ssl])
+                if (!used[(pick + a) % count])
                 {
-                    c0 = (c0 + a) % ssl;
+                    pick = (pick + a) % count;
                     
                     break;
                 }
             }
             
-            used[c0] = true;
+            used[pick] = true;
 
-            nssp[c1] = ssp[c0];
+            shuffled[picked] = spawnPoints[pick];
 
-            c1++;
+            picked++;
 
-            if (c1 == ssl)
+            if (picked == count)
             {
                 break;
             }
         }
         
-        iss.SpawnPoints = nssp;
+        ingameScript.SpawnPoints = shuffled;
         
         spawnEnemies.Awake2(myPlayer);
     }
@@ -244,14 +243,14 @@ public class IngameManager : MonoBehaviour
         
         if (random)
         {
-            pos = iss.SpawnPoints[UnityEngine.Random.Range(0, iss.SpawnPoints.Length)];
+            pos = ingameScript.SpawnPoints[UnityEngine.Random.Range(0, ingameScript.SpawnPoints.Length)];
         }
         else
         {
             // Non-random spawns are spread by player ID across the shared, shuffled order, so
             // players in the same room land on different points while the IDs stay below the point
             // count.
-            pos = iss.SpawnPoints[PhotonNetwork.player.ID % iss.SpawnPoints.Length];
+            pos = ingameScript.SpawnPoints[PhotonNetwork.player.ID % ingameScript.SpawnPoints.Length];
         }
         
         
