@@ -643,10 +643,10 @@ public class IngameManager : MonoBehaviour
 
     public Vector3 GetRandomPoint()
     {
-        Vector3 xy;
-        RandomPoint(transform.position, 100, out xy);
+        Vector3 point;
+        RandomPoint(transform.position, 100, out point);
 
-        return xy;
+        return point;
     }
 
     /// <summary>
@@ -915,16 +915,16 @@ public class IngameManager : MonoBehaviour
     /// treats the point as a circle of the given range, and is true only when that whole circle
     /// lies outside.
     /// </summary>
-    public static bool isOnStorm(Vector3 v2)
+    public static bool isOnStorm(Vector3 position)
     {
-        v2.y = 0;
-        return Vector3.Distance(v2, StormOrigin) > CylinderSize / 2 * instance.RadiusFix;
+        position.y = 0;
+        return Vector3.Distance(position, StormOrigin) > CylinderSize / 2 * instance.RadiusFix;
     }
     
-    public static bool isOnStorm(Vector3 v2, float range)
+    public static bool isOnStorm(Vector3 position, float range)
     {
-        v2.y = 0;
-        return Vector3.Distance(v2, StormOrigin) - range > CylinderSize / 2 * instance.RadiusFix;
+        position.y = 0;
+        return Vector3.Distance(position, StormOrigin) - range > CylinderSize / 2 * instance.RadiusFix;
     }
     
     public Vector3 RandomPointOnStorm(Vector3 pos)
@@ -1302,7 +1302,6 @@ public class IngameManager : MonoBehaviour
             }
             else
             {
-                sz *= 0.5f;
                 // sz is the remaining fraction of match time, 1 at the start and 0 at the end. The
                 // chain below maps it to a fraction of the full cylinder width, with hold phases
                 // where the size stays fixed.
