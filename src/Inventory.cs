@@ -222,11 +222,11 @@ public class Inventory : MonoBehaviour {
 		// Requires at least six entries, each -1 or a valid index into Items.
 		if (list == null || list.Length < 6 || list.Length < weapons.Length)
 			return false;
-		System.Collections.ICollection items = IngameScript.weaponItems.Items as System.Collections.ICollection;
+		Item[] items = IngameScript.weaponItems.Items;
 		for (int x = 0; x < list.Length; x++)
 		{
 			int id = list[x];
-			if (id < -1 || (id != -1 && items != null && id >= items.Count))
+			if (id < -1 || (id != -1 && items != null && id >= items.Length))
 				return false;
 		}
 		return true;
@@ -245,7 +245,7 @@ public class Inventory : MonoBehaviour {
 		}
 		WeaponDescription[] weaponDescriptions = characterMotor.Weapons;
 
-		GameObject bagItem = (GameObject)Instantiate(it.prefab, WeaponPlaceTransform);
+		GameObject bagItem = Instantiate(it.prefab, WeaponPlaceTransform);
 		bagItem.SetActive(false);
 		bagItem.transform.localPosition += weaponOffset;
 
