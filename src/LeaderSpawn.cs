@@ -115,16 +115,16 @@ public class LeaderSpawn : MonoBehaviour {
     string playerName;
     public void GetScore() {
         
-        PlayFabManager pf10 = PlayFabManager.instatiate;
+        PlayFabManager playFabManager = PlayFabManager.instatiate;
         List<PlayerLeaderboardEntry> lb;
         // The lobby shows the top 10; in game the top 100 is shown.
         if (isLobby)
         {
-            lb = pf10.currentTop10LB;
+            lb = playFabManager.currentTop10LB;
         }
         else
         {
-            lb = pf10.currentTop100LB;
+            lb = playFabManager.currentTop100LB;
         }
         if (lb.Count > 0)
         {

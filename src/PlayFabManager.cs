@@ -70,9 +70,9 @@ public class PlayFabManager : MonoBehaviour
             PlayFabSettings.TitleId = "C100";
         }
 
-        var requestCallback = new GetPlayerCombinedInfoRequestParams();
-        requestCallback.GetPlayerProfile = true;
-        var request = new LoginWithAndroidDeviceIDRequest { TitleId = PlayFabSettings.TitleId, AndroidDeviceId = SystemInfo.deviceUniqueIdentifier, OS = SystemInfo.operatingSystem, AndroidDevice = SystemInfo.deviceModel, InfoRequestParameters = requestCallback, CreateAccount = true };
+        var infoRequest = new GetPlayerCombinedInfoRequestParams();
+        infoRequest.GetPlayerProfile = true;
+        var request = new LoginWithAndroidDeviceIDRequest { TitleId = PlayFabSettings.TitleId, AndroidDeviceId = SystemInfo.deviceUniqueIdentifier, OS = SystemInfo.operatingSystem, AndroidDevice = SystemInfo.deviceModel, InfoRequestParameters = infoRequest, CreateAccount = true };
         PlayFabClientAPI.LoginWithAndroidDeviceID(request, OnLoginSuccess, OnLoginFailure);
     }
 
@@ -171,12 +171,12 @@ public class PlayFabManager : MonoBehaviour
         {
             DisplayName = displayName,
         };
-        PlayFabClientAPI.UpdateUserTitleDisplayName(request, (requestCallback) =>
+        PlayFabClientAPI.UpdateUserTitleDisplayName(request, (result) =>
         {
             StopTimeOut();
             if (callback != null)
             {
-                callback.Invoke(requestCallback);
+                callback.Invoke(result);
             }
             PlayerDataChanged = true;
         }, (error) =>
